@@ -84,7 +84,7 @@ namespace Waiter
                     }
                     else
                     {
-                        baseKey2 = Registry.CurrentUser.CreateSubKey(_path);
+                        baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.DWord);
                         result = true;
                     }
@@ -127,7 +127,7 @@ namespace Waiter
                     }
                     else
                     {
-                        baseKey2 = Registry.CurrentUser.CreateSubKey(_path);
+                        baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.String);
                         result = true;
                     }
@@ -180,14 +180,14 @@ namespace Waiter
                 }
                 else
                 {
-                    baseKey.SetValue("Brightness", "0");
+                    baseKey.SetValue("Brightness", "8");
                     brightness = 8;
                 }
             }
             else
             {
                 baseKey = Registry.CurrentUser.CreateSubKey("Software\\Peldatix\\Rotation");
-                baseKey.SetValue("Brightness", "0");
+                baseKey.SetValue("Brightness", "8");
                 brightness = 8;
             }
             baseKey.Close();
@@ -322,7 +322,7 @@ namespace Waiter
                     }
                     else
                     {
-                        baseKey2 = Registry.CurrentUser.CreateSubKey(_path);
+                        baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value);
                     }
                 }
