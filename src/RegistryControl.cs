@@ -312,6 +312,7 @@ namespace Waiter
                         baseKey = Registry.CurrentUser.CreateSubKey(_path);
                         baseKey.SetValue(_reg, _value);
                     }
+                    baseKey.Close();
                 }
                 else if (_regClass == regLocalMachine)
                 {
@@ -325,6 +326,7 @@ namespace Waiter
                         baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value);
                     }
+                    baseKey2.Close();
                 }
             }
             catch(Exception){
