@@ -54,7 +54,6 @@ namespace Waiter
         /// </summary>
         public static void AdvancedModify(int _category, string _path, string _reg, string _value)
         {
-            bool result = false;
             // Exceptions from opening, creating or writing are not caught and reach the caller.
             switch(_category)
             {
@@ -63,14 +62,12 @@ namespace Waiter
                     if (baseKey != null)
                     {
                         baseKey.SetValue(_reg, _value, RegistryValueKind.DWord);
-                        result = true;
 
                     }
                     else
                     {
                         baseKey = Registry.CurrentUser.CreateSubKey(_path);
                         baseKey.SetValue(_reg, _value, RegistryValueKind.DWord);
-                        result = true;
                     }
                     baseKey.Close();
                     break;
@@ -79,14 +76,12 @@ namespace Waiter
                     if (baseKey2 != null)
                     {
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.DWord);
-                        result = true;
 
                     }
                     else
                     {
                         baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.DWord);
-                        result = true;
                     }
                     baseKey2.Close();
                     break;
@@ -98,7 +93,6 @@ namespace Waiter
         /// </summary>
         public static void AdvancedModify2(int _category, string _path, string _reg, string _value)
         {
-            bool result = false;
             switch (_category)
             {
                 case regCurrentUser:
@@ -106,14 +100,12 @@ namespace Waiter
                     if (baseKey != null)
                     {
                         baseKey.SetValue(_reg, _value, RegistryValueKind.String);
-                        result = true;
 
                     }
                     else
                     {
                         baseKey = Registry.CurrentUser.CreateSubKey(_path);
                         baseKey.SetValue(_reg, _value, RegistryValueKind.String);
-                        result = true;
                     }
                     baseKey.Close();
                     break;
@@ -122,14 +114,12 @@ namespace Waiter
                     if (baseKey2 != null)
                     {
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.String);
-                        result = true;
 
                     }
                     else
                     {
                         baseKey2 = Registry.LocalMachine.CreateSubKey(_path);
                         baseKey2.SetValue(_reg, _value, RegistryValueKind.String);
-                        result = true;
                     }
                     baseKey2.Close();
                     break;
